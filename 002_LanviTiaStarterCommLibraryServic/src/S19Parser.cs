@@ -167,7 +167,7 @@ namespace LanviTia.StarterCommLibrary.Services
                 return -1;
             }
 
-            for (int start = 0; start < arrayToSearch.Length - pattern.Length; start++)
+            for (int start = 0; start <= arrayToSearch.Length - pattern.Length; start++)
             {
                 bool matched = true;
                 for (int i = 0; i < pattern.Length; i++)
