@@ -66,7 +66,7 @@ namespace LanviTia.StarterSupportCommon.Models
             // bytes.
             var packet = new List<byte> { StartOfPacket, (byte)data.Length }; //template + dataSize
             // The checksum keeps the low 8 bits of dst + src + every payload byte. For example,
-            // dst 0x80, src 0x90 and data {0x70} sum to 0x1E0, giving 0xE0.
+            // dst 0x80, src 0x90 and data {0x70} sum to 0x180, giving 0x80.
             packet.Add((byte)(dst + src + data.Sum(b => b))); //checksum
             packet.Add(dst);
             packet.Add(src);
