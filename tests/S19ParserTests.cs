@@ -23,18 +23,20 @@ namespace LanviTia.Starter.Tests
         [Fact]
         public void GetParserForFile_PlacesS1S2AndS3Data_SkipsOtherRecords_AndAlignsTheEnd()
         {
+            // The highest record comes first, and a blank line stands between the records.
             var parser = Parse(0x00, 0x100,
                 HeaderRecord,
+                Record("S3", 0x00020030, 0x05, 0x06),
+                "",
                 Record("S1", 0x0010, 0x01, 0x02),
                 Record("S2", 0x010020, 0x03, 0x04),
-                Record("S3", 0x00020030, 0x05, 0x06),
                 EndRecord);
 
             Assert.Equal(0x20100u, parser.EndOfData);
-            Assert.Equal(0x20100 / 128 + 1, parser.PacketCount);
+            Assert.Equal(0x20100 / 128, parser.PacketCount);
 
             parser.PacketSize = 0x100;
-            Assert.Equal(0x20100 / 0x100 + 1, parser.PacketCount);
+            Assert.Equal(0x20100 / 0x100, parser.PacketCount);
         }
 
         [Fact]
@@ -66,7 +68,7 @@ namespace LanviTia.Starter.Tests
         {
             var digits = Encoding.ASCII.GetBytes("123456789");
 
-            Assert.Equal(0xCBF43926u, Parse(0xFF, 9, Record("S1", 0, digits)).GetTotalCRC());
+            Assert.Equal(0xCBF43926u, Parse(0xFF, 1, Record("S1", 0, digits)).GetTotalCRC());
 
             var parser = Parse(0xFF, 0x100, Record("S1", 0, digits), Record("S1", 0x1F0, digits));
             Assert.Equal(0x200u, parser.EndOfData);

@@ -37,7 +37,7 @@ namespace LanviTia.StarterCommLibrary.Services
             set
             {
                 _packetSize = value;
-                PacketCount = (int)(EndOfData / PacketSize) + 1;
+                PacketCount = (int)((EndOfData + PacketSize - 1) / PacketSize);
             }
         }
 
@@ -112,7 +112,7 @@ namespace LanviTia.StarterCommLibrary.Services
 
                 while((line = reader.ReadLine()) != null)
                 {
-                    string header = line[0..2];
+                    string header = line.Length >= 2 ? line[0..2] : string.Empty;
                     int address;
                     string record;
 
@@ -141,7 +141,7 @@ namespace LanviTia.StarterCommLibrary.Services
                         if(address + i < _data.Length)
                         {
                             _data[address + i] = data;
-                            _endOfData = (uint)(address + i);
+                            _endOfData = Math.Max(_endOfData, (uint)(address + i + 1));
                         }
                         else
                         {
@@ -157,7 +157,7 @@ namespace LanviTia.StarterCommLibrary.Services
                 }
             }
 
-            PacketCount = (int)(EndOfData / PacketSize) + 1;
+            PacketCount = (int)((EndOfData + PacketSize - 1) / PacketSize);
         }
 
         private static int IndexOf(byte[] arrayToSearch, byte[] pattern)
