@@ -1,6 +1,6 @@
 /*
- * Tests the S19 jobs of 002: parsing records into the image, reading it in packets, its CRCs and
- * a safe random sequence. Each test writes its own S19 lines to a temp file.
+ * Tests the S19 parser of StarterCommLibrary: parsing records into the image, reading it in
+ * packets, its CRCs and a safe random sequence. Each test writes its own S19 lines to a temp file.
  */
 using LanviTia.StarterCommLibrary.Interfaces;
 using LanviTia.StarterCommLibrary.Services;

@@ -1,5 +1,5 @@
 /*
- * Tests the jobs of 001: hex text and bytes, clean paths and file names, AddOrUpdate, and the
+ * Tests StarterSupportCommon: hex text and bytes, clean paths and file names, AddOrUpdate, and the
  * framed DstSrcDataPacket.
  */
 using LanviTia.StarterSupportCommon.Helpers;
