@@ -38,8 +38,8 @@ namespace LanviTia.StarterCommLibrary.Services
                     return false;
                 }
 
-                FileInfo s19FileInFwp = filesInOutputDir.FirstOrDefault( @file => string.Equals(@file.Extension, ".s19", StringComparison.OrdinalIgnoreCase));
-                FileInfo xmlFileFwp = filesInOutputDir.FirstOrDefault( @file => string.Equals(@file.Extension, ".xml", StringComparison.OrdinalIgnoreCase));
+                FileInfo s19FileInFwp = filesInOutputDir.FirstOrDefault( file => string.Equals(file.Extension, ".s19", StringComparison.OrdinalIgnoreCase));
+                FileInfo xmlFileFwp = filesInOutputDir.FirstOrDefault( file => string.Equals(file.Extension, ".xml", StringComparison.OrdinalIgnoreCase));
                 if(s19FileInFwp == null || xmlFileFwp == null)
                 {
                     return false;
