@@ -99,9 +99,7 @@ namespace LanviTia.StarterCommLibrary.Services
 
         public uint GetTotalCRC()
         {
-            uint crc = 0;
-            crc = CRCCalc.GetCRC32(_data, crc, EndOfData);
-            return crc;
+            return CRCCalc.GetCRC32(_data, 0, EndOfData);
         }
 
         internal void Parse(int alignment)
